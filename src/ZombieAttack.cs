@@ -1,0 +1,93 @@
+using UnityEngine;
+
+/// <summary>
+/// Zombie hit box that damages the player or an entry wall once every attackTimer seconds while
+/// touching it.
+/// </summary>
+public class ZombieAttack : MonoBehaviour
+{
+    public float attackDamage;
+    public float attackTimer;
+
+    private bool _touchingPlayer;
+    private GameObject _playerBeingAttacked;
+
+    private GunTimer _gunTimer;
+
+    public bool interactingWithWall;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        _gunTimer = gameObject.GetComponent<GunTimer>();
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+        Debug.Log("TOUCHINPLAYER: " + _touchingPlayer);
+        if (_touchingPlayer)
+        {
+            // Called every frame while touching, so the timer's Iniciar must tolerate repeated
+            // calls for hits to happen.
+            _gunTimer.Iniciar(attackTimer);
+            if (_gunTimer.Sinalizar())
+            {
+                if (_playerBeingAttacked.gameObject.CompareTag("Player")) //Se Target for o jogador, ele dano no jogador
+                {
+                    _playerBeingAttacked.GetComponent<PlayerController>().MinusHP(attackDamage);
+                    _gunTimer.Reiniciar();
+                }
+                else if (_playerBeingAttacked.gameObject.CompareTag("EntryWall"))
+                {
+                    // A wall at zero Health is not hit any more; the zombie switches to climbing
+                    // through it.
+                    if (_playerBeingAttacked.GetComponent<WallCode>().Health > 0)
+                    {
+                        _playerBeingAttacked.GetComponent<WallCode>().TakeDamage(attackDamage);
+                        _gunTimer.Reiniciar();
+                    }
+                    else
+                    {
+                        // The timer is not reset here, so the climb request runs every frame until
+                        // the wall clears the flag.
+                        interactingWithWall = true;
+                    }
+                }
+            }
+        }
+        else
+        {
+            _gunTimer.Reiniciar();
+        }
+
+
+        if (interactingWithWall)
+        {
+            // Passes the zombie root, this hit box's parent, which must hold the ZombieController.
+            _playerBeingAttacked.GetComponent<WallCode>().EnterZone(gameObject.transform.parent.gameObject);
+        }
+    }
+
+    private void OnTriggerEnter(Collider other)
+    {
+        if (other.gameObject.CompareTag("Player") || other.gameObject.CompareTag("EntryWall"))
+        {
+            // Set for walls as well as the player; both count as the current target.
+            _touchingPlayer = true;
+            _playerBeingAttacked = other.gameObject;
+        }
+    }
+
+    public bool returnTouchingPlayerBool()
+    {
+        return _touchingPlayer;
+    }
+
+    private void OnTriggerExit(Collider other)
+    {
+        // Any collider leaving clears the touch, even one that is not the target.
+        _touchingPlayer = false;
+    }
+}
