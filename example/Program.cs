@@ -288,7 +288,7 @@ public static class Program
     {
         GameObject wall = Make(name, null, x, 10f, "EntryWall");
         wall.layer = WallLayer;
-        Box(wall, 4f, 2f, true);
+        Box(wall, 4f, 6f, true);
         wall.AddComponent<AudioSource>().clip = _click;
         wall.AddComponent<GunTimer>();
         WallCode code = wall.AddComponent<WallCode>();
@@ -301,7 +301,7 @@ public static class Program
         Make("Sill", wall);
         GameObject zone = Make("Zone", wall);
         Make("ZoneOutside", zone, 0f, 1f);
-        Make("ZoneInside", zone, 0f, -4f);
+        Make("ZoneInside", zone, 0f, -6f);
     }
 
     private static void Crate(string name, float x, float z, GameObject gun, int cost)
@@ -355,7 +355,7 @@ public static class Program
         controller.speed = 10f;
         controller.maxSpeed = 5f;
         controller.health = 10f;
-        controller.playerGuns = new[] { Gun("PISTOL", player, 0, 50f, 0.2f, 6f, bullet, casing), null };
+        controller.playerGuns = new[] { Gun("PISTOL", player, 0, 50f, 0.2f, 12f, bullet, casing), null };
 
         Wall("EntryWall1", 0f);
         Wall("EntryWall2", -12f);
