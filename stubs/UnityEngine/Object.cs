@@ -99,7 +99,7 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            Engine._toDestroy.Add(obj as GameObject ?? ((Component)obj).gameObject);
+            Engine._toDestroy.Add((GameObject)obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
