@@ -105,14 +105,15 @@ public static class Program
     private static string PrintScreen()
     {
         var text = new StringBuilder(FormattableString.Invariant($"scene {SceneManager.GetActiveScene().buildIndex} timeScale {Time.timeScale} fullScreen {Screen.fullScreen}\n"));
+        GameObject camera = GameObject.FindGameObjectWithTag("MainCamera");
         foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
         {
-            Print(text, root, 0);
+            Print(text, root, 0, camera);
         }
         return text.ToString();
     }
 
-    private static void Print(StringBuilder text, Transform transform, int depth)
+    private static void Print(StringBuilder text, Transform transform, int depth, GameObject camera)
     {
         GameObject g = transform.gameObject;
         text.Append(' ', depth * 2).Append(g.name);
@@ -127,7 +128,6 @@ public static class Program
         text.Append(toggle != null ? (toggle.isOn ? " on" : " off") : "");
         text.Append(audio != null && audio.isPlaying ? " playing" : "").Append(audio != null && audio.mute ? " muted" : "");
         text.Append(transform.localScale != Vector3.one ? FormattableString.Invariant($" scale {transform.localScale.x:0.###}") : "");
-        GameObject camera = GameObject.FindGameObjectWithTag("MainCamera");
         if (camera != null && (g.GetComponent<Collider>() != null || g.CompareTag("Player") || g.CompareTag("Enemy")))
         {
             Vector3 pixel = camera.GetComponent<Camera>().WorldToScreenPoint(transform.position);
@@ -139,7 +139,7 @@ public static class Program
         {
             if (transform.GetChild(i).gameObject.activeSelf)
             {
-                Print(text, transform.GetChild(i), depth + 1);
+                Print(text, transform.GetChild(i), depth + 1, camera);
             }
         }
     }

@@ -66,13 +66,21 @@ public class GameTests
     }
 
     /// <summary>
+    /// The mouse command that points at where this screen line's object shows.
+    /// </summary>
+    private static string Aim(string line)
+    {
+        return "mouse " + line.Split("pixel (")[1].TrimEnd(')').Replace(",", "");
+    }
+
+    /// <summary>
     /// Aims at the first zombie on the screen and clicks until none is left.
     /// </summary>
     private static void Hunt()
     {
         for (int i = 0; i < 40 && Of("Zombie(Clone)") is string zombie; i++)
         {
-            Play("mouse " + zombie.Split("pixel (")[1].TrimEnd(')').Replace(",", "") + "\nwait 0.1\n" + Shot);
+            Play(Aim(zombie) + "\nwait 0.1\n" + Shot);
         }
     }
 
@@ -328,7 +336,7 @@ public class GameTests
         Assert.Equal("2", Text("WaveNumberText"));
         Play("wait 12");
         Assert.Equal(1, Count("Zombie(Clone)"));
-        Play("mouse " + Of("Zombie(Clone)").Split("pixel (")[1].TrimEnd(')').Replace(",", "") + "\n" + Times(4, Shot));
+        Play(Aim(Of("Zombie(Clone)")) + "\n" + Times(4, Shot));
         Assert.NotNull(Of("Zombie(Clone)"));
         Play(Times(2, Shot));
         Assert.Equal("YOU WIN", Text("Message"));

@@ -69,20 +69,26 @@ namespace UnityEngine
             hitInfo = default;
             Vector3 d = direction.normalized;
             bool found = false;
-            foreach (BoxCollider box in Boxes())
+            if (d == Vector3.zero)
             {
-                if ((layerMask & 1 << box.gameObject.layer) == 0 || box.isTrigger && queryTriggerInteraction == QueryTriggerInteraction.Ignore || d == Vector3.zero)
+                return false;
+            }
+            foreach (BoxCollider box in Object.FindObjectsOfType<BoxCollider>())
+            {
+                if ((layerMask & 1 << box.gameObject.layer) == 0 || box.isTrigger && queryTriggerInteraction == QueryTriggerInteraction.Ignore)
                 {
                     continue;
                 }
+                Vector3 min = box.min;
+                Vector3 max = box.max;
                 float enter = 0f;
                 float exit = float.PositiveInfinity;
                 bool inside = true;
                 for (int i = 0; i < 3; i++)
                 {
-                    inside &= origin[i] > box.min[i] && origin[i] < box.max[i];
-                    float t1 = (box.min[i] - origin[i]) / d[i];
-                    float t2 = (box.max[i] - origin[i]) / d[i];
+                    inside &= origin[i] > min[i] && origin[i] < max[i];
+                    float t1 = (min[i] - origin[i]) / d[i];
+                    float t2 = (max[i] - origin[i]) / d[i];
                     enter = Math.Max(enter, float.IsNaN(t1) ? 0f : Math.Min(t1, t2));
                     exit = Math.Min(exit, float.IsNaN(t1) ? float.PositiveInfinity : Math.Max(t1, t2));
                 }
@@ -96,16 +102,15 @@ namespace UnityEngine
             return found;
         }
 
-        private static List<BoxCollider> Boxes()
-        {
-            return Engine.Active().SelectMany(g => g._components.OfType<BoxCollider>()).ToList();
-        }
-
         private static bool Overlap(BoxCollider a, BoxCollider b)
         {
+            Vector3 aMin = a.min;
+            Vector3 aMax = a.max;
+            Vector3 bMin = b.min;
+            Vector3 bMax = b.max;
             for (int i = 0; i < 3; i++)
             {
-                if (a.min[i] >= b.max[i] || b.min[i] >= a.max[i])
+                if (aMin[i] >= bMax[i] || bMin[i] >= aMax[i])
                 {
                     return false;
                 }
@@ -128,11 +133,11 @@ namespace UnityEngine
                 }
                 g.GetComponent<UnityEngine.AI.NavMeshAgent>()?.Step(deltaTime);
             }
-            List<BoxCollider> boxes = Boxes();
+            BoxCollider[] boxes = Object.FindObjectsOfType<BoxCollider>();
             var now = new HashSet<(BoxCollider, BoxCollider)>();
-            for (int i = 0; i < boxes.Count; i++)
+            for (int i = 0; i < boxes.Length; i++)
             {
-                for (int j = i + 1; j < boxes.Count; j++)
+                for (int j = i + 1; j < boxes.Length; j++)
                 {
                     if ((boxes[i].isTrigger || boxes[j].isTrigger) && Overlap(boxes[i], boxes[j]))
                     {
