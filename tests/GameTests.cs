@@ -38,16 +38,21 @@ public class GameTests
     }
 
     /// <summary>
-    /// The screen line of the first active object of that name, or null.
+    /// The screen lines of the active objects of that name.
     /// </summary>
+    private static string[] Lines(string name)
+    {
+        return Play("screen").Split('\n').Where(l => (l.Trim() + " ").StartsWith(name + " ")).ToArray();
+    }
+
     private static string Of(string name)
     {
-        return Play("screen").Split('\n').FirstOrDefault(l => (l.Trim() + " ").StartsWith(name + " "));
+        return Lines(name).FirstOrDefault();
     }
 
     private static int Count(string name)
     {
-        return Play("screen").Split('\n').Count(l => (l.Trim() + " ").StartsWith(name + " "));
+        return Lines(name).Length;
     }
 
     private static string Text(string name)
