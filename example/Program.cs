@@ -331,7 +331,7 @@ public static class Program
         Box(bullet, 0.3f, 0.3f, true);
         bullet.AddComponent<Rigidbody>();
         BulletBehaviour flight = bullet.AddComponent<BulletBehaviour>();
-        flight.bulletSpeed = 0.5f;
+        flight.bulletSpeed = 30f;
         flight.duration = 1.5f;
         GameObject machineGun = Gun("MACHINE GUN", prefabs, 1, 20f, 0.1f, 30f, bullet, casing);
         GameObject shotgun = Gun("SHOTGUN", prefabs, 2, 40f, 0.5f, 4f, bullet, casing);

@@ -18,9 +18,8 @@ public class BulletBehaviour : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // An impulse is added every frame, so the bullet keeps accelerating for as long as it
-        // lives.
-        _bulletRgb.AddForce(transform.forward * bulletSpeed, ForceMode.Impulse);
+        // The bullet flies straight ahead at bulletSpeed for as long as it lives.
+        _bulletRgb.velocity = transform.forward * bulletSpeed;
 
         // duration is a lifetime in seconds; the bullet destroys itself when it runs out even if
         // it hits nothing.

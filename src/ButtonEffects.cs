@@ -76,7 +76,8 @@ public class ButtonEffects : MonoBehaviour, IPointerClickHandler, IPointerExitHa
 
     public void OnPointerExit(PointerEventData eventData)
     {
-        if(_thisButton.interactable && gameObject.activeSelf)
+        // A click has already removed the enlargement, so only a scale above 1 is divided.
+        if(_thisButton.interactable && gameObject.activeSelf && gameObject.transform.localScale.x > 1)
         {
             gameObject.transform.localScale /= 1.05f;
         }

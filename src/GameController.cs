@@ -102,8 +102,8 @@ public class GameController : MonoBehaviour
                         aux2 = GameObject.Find("InputField2").transform.GetChild(1).gameObject.GetComponent<Text>().text;
                     }
 
-                    // Text that is not a number throws here.
-                    int aux3 = int.Parse(aux2);
+                    // Text that is not a number counts as 0, which disables BEGIN.
+                    int.TryParse(aux2, out int aux3);
 
                     MapSelection aux4 = GameObject.Find("MapSelection").GetComponent<MapSelection>();
 

@@ -135,10 +135,15 @@ public class GunController : MonoBehaviour
     //Pistol
     private void WeaponBehaviour()
     {
-        // One shot per click; _shot is cleared only when the timer fires while the button is
-        // pressed again, so rateOfFire spaces clicks.
-        if (Input.GetButtonDown("Fire1") && _hasAmmo)
+        // One shot per click; a click clears _shot once the rateOfFire timer has fired, so
+        // rateOfFire spaces clicks. Nothing fires while reloading.
+        if (Input.GetButtonDown("Fire1") && _hasAmmo && !_reload)
         {
+            if (_gunTimer.Sinalizar())
+            {
+                _shot = false;
+            }
+
             if (!_shot)
             {
                 defineShotTrigger();
@@ -166,24 +171,19 @@ public class GunController : MonoBehaviour
                 _shot = true;
                 _currentAmmo--;
             }
-
-            if (_gunTimer.Sinalizar())
-            {
-                _shot = false;
-            }
         }
     }
 
     //Machine gun
     private void WeaponBehaviour2()
     {
-        if (Input.GetButtonDown("Fire1") && _hasAmmo)
+        if (Input.GetButtonDown("Fire1") && _hasAmmo && !_reload)
         {
             gameObject.transform.GetChild(1).gameObject.GetComponent<ParticleSystem>().Play();
         }
 
         // Holding the button fires again each time the rateOfFire timer fires.
-        if (Input.GetButton("Fire1") && _hasAmmo)
+        if (Input.GetButton("Fire1") && _hasAmmo && !_reload)
         {
             if (!_shot)
             {
@@ -227,8 +227,13 @@ public class GunController : MonoBehaviour
     //Shotgun
     private void WeaponBehaviour3()
     {
-        if (Input.GetButtonDown("Fire1") && _hasAmmo)
+        if (Input.GetButtonDown("Fire1") && _hasAmmo && !_reload)
         {
+            if (_gunTimer.Sinalizar())
+            {
+                _shot = false;
+            }
+
             if (!_shot)
             {
                 defineShotTrigger();
@@ -264,11 +269,6 @@ public class GunController : MonoBehaviour
                 _gunTimer.Iniciar(rateOfFire);
                 _shot = true;
                 _currentAmmo--;
-            }
-
-            if (_gunTimer.Sinalizar())
-            {
-                _shot = false;
             }
         }
     }

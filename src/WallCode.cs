@@ -104,14 +104,14 @@ public class WallCode : MonoBehaviour
                     Repair();
                 }
             }
+        }
 
-            // Letting go of E throws away partial progress, so the next plank needs a full two
-            // seconds again.
-            if (Input.GetKeyUp(KeyCode.E))
-            {
-                _gunTimer.Reiniciar();
-                timerIniciado = false;
-            }
+        // Letting go of E throws away partial progress, so the next plank needs a full two
+        // seconds again, wherever E is let go.
+        if (Input.GetKeyUp(KeyCode.E))
+        {
+            _gunTimer.Reiniciar();
+            timerIniciado = false;
         }
 
     }

@@ -87,7 +87,10 @@ public class ZombieAttack : MonoBehaviour
 
     private void OnTriggerExit(Collider other)
     {
-        // Any collider leaving clears the touch, even one that is not the target.
-        _touchingPlayer = false;
+        // Only the target leaving clears the touch.
+        if (other.gameObject == _playerBeingAttacked)
+        {
+            _touchingPlayer = false;
+        }
     }
 }

@@ -85,7 +85,7 @@ public class ZombieController : MonoBehaviour
                         Vector3 direction = _target.transform.position;
 
                         RaycastHit hit;
-                        if (Physics.Raycast(gameObject.transform.position - _target.transform.position, direction, out hit, Mathf.Infinity))
+                        if (Physics.Raycast(gameObject.transform.position, direction - gameObject.transform.position, out hit, Mathf.Infinity))
                         {
 
                             if (hit.collider.CompareTag("Player"))
@@ -97,7 +97,7 @@ public class ZombieController : MonoBehaviour
                         }
                         else
                         {
-                            transform.LookAt(gameObject.transform.GetChild(0).transform.localPosition);
+                            transform.LookAt(gameObject.transform.GetChild(0).transform.position);
                         }
 
                         _agent.SetDestination(new Vector3(direction.x, direction.y, direction.z));
@@ -161,9 +161,9 @@ public class ZombieController : MonoBehaviour
                 }
             }
 
-            // Fixed four passes, each taking the first wall closer than the current best; with
-            // walls at 9, 7, 5, 3 and 4 scanned last as the start, passes pick 3.
-            for (int j = 0; j < 4; j++)
+            // One pass a wall, each taking the first wall closer than the current best, so the
+            // nearest wall is always reached.
+            for (int j = 0; j < _distanceToEntryWalls.Length; j++)
             {
                 for (int i = 0; i < _distanceToEntryWalls.Length; i++)
                 {

@@ -186,7 +186,9 @@ public class GameTests
         Assert.NotNull(Of("Casing(Clone)"));
         Play("wait 1");
         Assert.Null(Of("Casing(Clone)"));
-        Play("wait 0.5");
+        Play(Shot);
+        Assert.Equal("10", Text("AmmoText"));
+        Play("wait 0.2");
         Hunt();
         Assert.Equal("550", Text("CurrentPointsText"));
     }
@@ -214,6 +216,9 @@ public class GameTests
         Assert.Equal(new[] { "RELOADING...", "11" }, new[] { Text("StateText"), Text("AmmoText") });
         Play("wait 0.6");
         Assert.Equal(new[] { "READY", "12", "/ 12", "1" }, new[] { Text("StateText"), Text("AmmoText"), Text("MaxAmmoText"), Text("MagsText") });
+        // Fire held through a reload fires nothing, so the reload still takes its whole time.
+        Play("axis Horizontal -1\nwait 1.2\naxis Horizontal 0\n" + Buy + "\nwait 2\npress Fire1\nwait 0.25\npress R\nrelease R\nwait 0.5");
+        Assert.Equal(new[] { "RELOADING...", "28" }, new[] { Text("StateText"), Text("AmmoText") });
     }
 
     [Fact]
@@ -223,7 +228,7 @@ public class GameTests
         Play("wait 2\npress R\nrelease R\nwait 0.1");
         Assert.Equal(new[] { "READY", "2" }, new[] { Text("StateText"), Text("MagsText") });
         Play(Times(2, Shot + "\npress R\nrelease R\nwait 1.1\n" + Shot) + "\n" + Shot + "\npress R\nrelease R\nwait 0.1");
-        Assert.Equal(new[] { "READY", "11", "0" }, new[] { Text("StateText"), Text("AmmoText"), Text("MagsText") });
+        Assert.Equal(new[] { "READY", "10", "0" }, new[] { Text("StateText"), Text("AmmoText"), Text("MagsText") });
     }
 
     [Fact]
@@ -295,11 +300,14 @@ public class GameTests
     public void ZombieBreaksTheNearestWallClimbsThroughAndHitsThePlayerWhileTouching()
     {
         Map("type InputField 1");
-        Play("wait 6.5");
+        Play("axis Horizontal 1\nwait 1\naxis Horizontal 0\nwait 5.5");
         Assert.Contains("at (0.0, 0.0, 11.0)", Of("Zombie(Clone)"));
         Assert.Equal(1, Count("Plank"));
-        Play("wait 8");
+        Play("wait 5.5");
         Assert.InRange(Z("Zombie(Clone)"), 0f, 2f);
+        Assert.InRange(After(Of("Zombie(Clone)"), "facing "), 120f, 135f);
+        // A bullet that crosses the hit box leaves it, and the player is still touched.
+        Play("mouse 336 365\nwait 0.1\n" + Shot);
         float health = float.Parse(Text("CurrentHealthText"));
         Play("wait 1");
         Assert.Equal(health - 2, float.Parse(Text("CurrentHealthText")));
@@ -341,9 +349,9 @@ public class GameTests
         Assert.Equal("2", Text("WaveNumberText"));
         Play("wait 12");
         Assert.Equal(1, Count("Zombie(Clone)"));
-        Play(Aim(Of("Zombie(Clone)")) + "\n" + Times(4, Shot));
+        Play(Aim(Of("Zombie(Clone)")) + "\n" + Times(2, Shot));
         Assert.NotNull(Of("Zombie(Clone)"));
-        Play(Times(2, Shot));
+        Play(Shot);
         Assert.Equal("YOU WIN", Text("Message"));
         Assert.Contains("timeScale 0", Of("scene"));
     }
