@@ -14,6 +14,7 @@ public class GameTests
     private const string Settings = "wait 1.1\nclick PLAY\nwait 0.5";
     private const string Shot = "press Fire1\nrelease Fire1\nwait 0.3";
     private const string Buy = "press E\nrelease E\nwait 0.1";
+    private const string AtMachineGunCrate = "axis Horizontal -1\nwait 1.2\naxis Horizontal 0";
 
     public GameTests()
     {
@@ -197,7 +198,7 @@ public class GameTests
     public void MachineGunFiresWhileHeldUntilEmptyAndShotgunFiresFourPelletsForOneRound()
     {
         Map();
-        Play("wait 2\naxis Horizontal -1\nwait 1.2\naxis Horizontal 0\n" + Buy + "\nwait 2\nmouse 400 500\npress Fire1\nwait 0.5");
+        Play("wait 2\n" + AtMachineGunCrate + "\n" + Buy + "\nwait 2\nmouse 400 500\npress Fire1\nwait 0.5");
         Assert.InRange(Count("Bullet(Clone)"), 4, 5);
         Play("wait 4\nrelease Fire1\nwait 0.1");
         Assert.Equal("0", Text("AmmoText"));
@@ -217,7 +218,7 @@ public class GameTests
         Play("wait 0.6");
         Assert.Equal(new[] { "READY", "12", "/ 12", "1" }, new[] { Text("StateText"), Text("AmmoText"), Text("MaxAmmoText"), Text("MagsText") });
         // Fire held through a reload fires nothing, so the reload still takes its whole time.
-        Play("axis Horizontal -1\nwait 1.2\naxis Horizontal 0\n" + Buy + "\nwait 2\npress Fire1\nwait 0.25\npress R\nrelease R\nwait 0.5");
+        Play(AtMachineGunCrate + "\n" + Buy + "\nwait 2\npress Fire1\nwait 0.25\npress R\nrelease R\nwait 0.5");
         Assert.Equal(new[] { "RELOADING...", "28" }, new[] { Text("StateText"), Text("AmmoText") });
     }
 
@@ -235,7 +236,7 @@ public class GameTests
     public void QSwapsTheTwoGunsButNotWhileEquippingOrReloading()
     {
         Map();
-        Play("wait 2\naxis Horizontal -1\nwait 1.2\naxis Horizontal 0\n" + Buy + "\npress Q\nrelease Q\nwait 0.1");
+        Play("wait 2\n" + AtMachineGunCrate + "\n" + Buy + "\npress Q\nrelease Q\nwait 0.1");
         Assert.NotNull(Of("MACHINE GUN(Clone)"));
         Play("wait 2\npress Q\nrelease Q\nwait 0.1");
         Assert.Null(Of("MACHINE GUN(Clone)"));
@@ -250,7 +251,7 @@ public class GameTests
     public void WeaponCrateSellsIntoTheFreeSlotThenInPlaceOfTheEquippedGunWhilePointsLast()
     {
         Map();
-        Play("wait 2\naxis Horizontal -1\nwait 1.2\naxis Horizontal 0");
+        Play("wait 2\n" + AtMachineGunCrate);
         Assert.Equal("PRESS ``E`` TO BUY MACHINE GUN FOR 200 POINTS!", Text("WarningText"));
         Play(Buy);
         Assert.NotNull(Of("MACHINE GUN(Clone)"));
