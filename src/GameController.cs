@@ -71,9 +71,9 @@ public class GameController : MonoBehaviour
 
             DeactivateAllSpawners();
 
-            GameObject fatherobject = _gameOverCanvas.transform.GetChild(0).gameObject;
+            GameObject panel = _gameOverCanvas.transform.GetChild(0).gameObject;
             // Passing true includes inactive children, so hidden panel elements are shown as well.
-            _canvasChilds = fatherobject.GetComponentsInChildren<Transform>(true);
+            _canvasChilds = panel.GetComponentsInChildren<Transform>(true);
             _panelChilds = new GameObject[_canvasChilds.Length];
 
             for (int i = 0; i < _canvasChilds.Length; i++)
@@ -90,31 +90,31 @@ public class GameController : MonoBehaviour
         {
             if (_menuController.menuState == "SETTINGS")
             {
-                GameObject aux1 = GameObject.Find("InputField2");
+                GameObject waveField = GameObject.Find("InputField2");
 
-                if (aux1 != null && aux1.transform.childCount >= 3)
+                if (waveField != null && waveField.transform.childCount >= 3)
                 {
                     // Child 2 holds the typed text and child 1 the default shown when nothing is
                     // typed.
-                    string aux2 = GameObject.Find("InputField2").transform.GetChild(2).gameObject.GetComponent<Text>().text;
-                    if (aux2 == "")
+                    string waveText = GameObject.Find("InputField2").transform.GetChild(2).gameObject.GetComponent<Text>().text;
+                    if (waveText == "")
                     {
-                        aux2 = GameObject.Find("InputField2").transform.GetChild(1).gameObject.GetComponent<Text>().text;
+                        waveText = GameObject.Find("InputField2").transform.GetChild(1).gameObject.GetComponent<Text>().text;
                     }
 
                     // Text that is not a number counts as 0, which disables BEGIN.
-                    int.TryParse(aux2, out int aux3);
+                    int.TryParse(waveText, out int waveCount);
 
-                    MapSelection aux4 = GameObject.Find("MapSelection").GetComponent<MapSelection>();
+                    MapSelection mapSelection = GameObject.Find("MapSelection").GetComponent<MapSelection>();
 
                     // Beginning is allowed only with more than one wave.
-                    if (aux3 <= 1)
+                    if (waveCount <= 1)
                     {
-                        aux4.changeBeginButtonInteractable(false);
+                        mapSelection.changeBeginButtonInteractable(false);
                     }
                     else if (!changingScenes)
                     {
-                        aux4.changeBeginButtonInteractable(true);
+                        mapSelection.changeBeginButtonInteractable(true);
                     }
                 }
             }
@@ -181,9 +181,9 @@ public class GameController : MonoBehaviour
 
         _waveNumber = 1;
 
-        GameObject aux = GameObject.Find("FadeImage");
+        GameObject fadeImage = GameObject.Find("FadeImage");
 
-        aux.GetComponent<FadeCode>().startFadeTransition(0, sceneIndex);
+        fadeImage.GetComponent<FadeCode>().startFadeTransition(0, sceneIndex);
     }
 
     public void LoadNewScene(int sceneIndex)
@@ -195,9 +195,9 @@ public class GameController : MonoBehaviour
 
         Time.timeScale = 1f;
 
-        GameObject aux = GameObject.Find("FadeImage");
+        GameObject fadeImage = GameObject.Find("FadeImage");
 
-        aux.GetComponent<FadeCode>().startFadeTransition(0, sceneIndex);
+        fadeImage.GetComponent<FadeCode>().startFadeTransition(0, sceneIndex);
 
         if (sceneIndex == 0)
         {
@@ -209,11 +209,11 @@ public class GameController : MonoBehaviour
         }
         else
         {
-            if (!aux.GetComponent<FadeCode>().returnStartState())
+            if (!fadeImage.GetComponent<FadeCode>().returnStartState())
             {
-                aux = GameObject.Find("FadeImage");
+                fadeImage = GameObject.Find("FadeImage");
 
-                aux.GetComponent<FadeCode>().startFadeTransition(1, sceneIndex);
+                fadeImage.GetComponent<FadeCode>().startFadeTransition(1, sceneIndex);
             }
         }
     }
@@ -245,8 +245,8 @@ public class GameController : MonoBehaviour
 
                     DeactivateAllSpawners();
 
-                    GameObject fatherobject = _winCanvas.transform.GetChild(0).gameObject;
-                    _canvasChilds = fatherobject.GetComponentsInChildren<Transform>(true);
+                    GameObject panel = _winCanvas.transform.GetChild(0).gameObject;
+                    _canvasChilds = panel.GetComponentsInChildren<Transform>(true);
                     _panelChilds = new GameObject[_canvasChilds.Length];
 
                     for (int i = 0; i < _canvasChilds.Length; i++)
@@ -266,17 +266,17 @@ public class GameController : MonoBehaviour
                     _maxZombiesPerWave = _mzpwOldValue + _zombiesToAdd;
                     _waveNumber++;
                     Debug.Log("WAVE: " + _waveNumber);
-                    ReturnWaveNumberText();
+                    SetWaveNumberText();
                 }
             }
         }
         return canSpawn;
     }
-    private void ReturnWaveNumberText()
+    private void SetWaveNumberText()
     {
-        GameObject aux = GameObject.Find("WaveNumberText");
+        GameObject waveNumberText = GameObject.Find("WaveNumberText");
 
-        aux.GetComponent<Text>().text = _waveNumber.ToString();
+        waveNumberText.GetComponent<Text>().text = _waveNumber.ToString();
     }
 
     /// <summary>
@@ -318,11 +318,11 @@ public class GameController : MonoBehaviour
                 _player = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>();
                 GameObject[] spawners = GameObject.FindGameObjectsWithTag("Spawner");
 
-                foreach (GameObject i in spawners)
+                foreach (GameObject spawner in spawners)
                 {
-                    i.GetComponent<SpawnerController>().ActivateSpawn();
+                    spawner.GetComponent<SpawnerController>().ActivateSpawn();
                 }
-                ReturnWaveNumberText();
+                SetWaveNumberText();
                 _changedLevel = false;
             }
         }
@@ -349,9 +349,9 @@ public class GameController : MonoBehaviour
 
     public void QuitApplication()
     {
-        GameObject aux = GameObject.Find("FadeImage");
+        GameObject fadeImage = GameObject.Find("FadeImage");
 
-        aux.GetComponent<FadeCode>().startFadeTransition(3, 0);
+        fadeImage.GetComponent<FadeCode>().startFadeTransition(3, 0);
     }
     public void DecreaseZombieCount()
     {
@@ -409,9 +409,9 @@ public class GameController : MonoBehaviour
     {
         GameObject[] spawners = GameObject.FindGameObjectsWithTag("Spawner");
 
-        foreach (GameObject i in spawners)
+        foreach (GameObject spawner in spawners)
         {
-            i.GetComponent<SpawnerController>().DeActivateSpawn();
+            spawner.GetComponent<SpawnerController>().DeActivateSpawn();
         }
     }
 
@@ -422,11 +422,9 @@ public class GameController : MonoBehaviour
         // Only AudioSources in the scene at this moment are changed.
         var audios = UnityEngine.Object.FindObjectsOfType<AudioSource>();
 
-        var cast = System.Array.ConvertAll(audios, audio => audio as AudioSource);
-
         for (int i = 0; i < audios.Length; i++)
         {
-            cast[i].mute = !toChange;
+            audios[i].mute = !toChange;
         }
     }
 
