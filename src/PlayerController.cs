@@ -52,9 +52,9 @@ public class PlayerController : MonoBehaviour
         // is at height 0.
         _groundPlane = new Plane(Vector3.up, Vector3.zero);
         
-        int _children = gameObject.transform.childCount;
+        int _childCount = gameObject.transform.childCount;
 
-        for (int i = 0; i < _children; ++i)
+        for (int i = 0; i < _childCount; ++i)
         {
             // The last active child tagged Gun or SubGun becomes the equipped gun. At least one
             // must exist, because _equipedGun is read at the end of Start.
@@ -83,8 +83,8 @@ public class PlayerController : MonoBehaviour
             playerGuns[i] = allPlayerGuns[i];
         }
 
-        ReturnHealth();
-        ReturnPoints();
+        SetHealthText();
+        SetPointsText();
 
         if(ReturnAliveState())
         {
@@ -128,8 +128,8 @@ public class PlayerController : MonoBehaviour
     {
         float horizontal = 0;
         float vertical = 0;
-        bool HstillVar = false;
-        bool VstillVar = false;
+        bool horizontalStill = false;
+        bool verticalStill = false;
 
         // The raw axis decides whether a key is held. The smoothed value then sets the force.
         if(Input.GetAxisRaw("Horizontal") != 0)
@@ -138,7 +138,7 @@ public class PlayerController : MonoBehaviour
         }
         else
         {
-            HstillVar = true;
+            horizontalStill = true;
         }
 
         if(Input.GetAxisRaw("Vertical") != 0)
@@ -147,14 +147,14 @@ public class PlayerController : MonoBehaviour
         }
         else
         {
-            VstillVar = true;
+            verticalStill = true;
         }
 
         _forceValueH = horizontal * speed;
         _forceValueV = vertical * speed;
         // With no raw input on either axis, all motion is zeroed, so the player stops at once
         // instead of sliding.
-        if(HstillVar && VstillVar)
+        if(horizontalStill && verticalStill)
         {
             _playerRgb.velocity = Vector3.zero;
             _playerRgb.angularVelocity = Vector3.zero;
@@ -181,34 +181,33 @@ public class PlayerController : MonoBehaviour
         return true;
     }
 
-    private void ReturnHealth()
+    private void SetHealthText()
     {
         _healthText.GetComponent<Text>().text = _health.ToString();
     }
 
-    private void ReturnPoints()
+    private void SetPointsText()
     {
         _pointsText.GetComponent<Text>().text = Money.ToString();
     }
 
     /// <summary>
-    /// CONTZADA counts occupied slots seen before the first empty one. An empty slot gets the new
+    /// occupiedSlots counts the slots seen before the first empty one. An empty slot gets the new
     /// gun as an inactive child at the equipped gun's position. With two full slots, the count
     /// reaches 2 and the equipped gun is destroyed and replaced in its own slot.
     /// </summary>
     public void AddNewGun(GameObject newGun)
     {
-        int CONTZADA = 0;
+        int occupiedSlots = 0;
 
-        Vector3 _cgP = _equipedGun.transform.position;
+        Vector3 equipedGunPosition = _equipedGun.transform.position;
         
         for(int i = 0; i < allPlayerGuns.Length; i ++)
         {
             if(allPlayerGuns[i] == null)
             {
                 // The rotation is copied from the player so the new gun faces the current aim.
-                Quaternion _cgT = new Quaternion(gameObject.transform.rotation.x, gameObject.transform.rotation.y, gameObject.transform.rotation.z, gameObject.transform.rotation.w);
-                GameObject _guninst = Instantiate(newGun, _cgP, _cgT, gameObject.transform);
+                GameObject _guninst = Instantiate(newGun, equipedGunPosition, gameObject.transform.rotation, gameObject.transform);
                 allPlayerGuns[i] = _guninst;
                 allPlayerGuns[i].SetActive(false);
                 ChangeGunsWithoutInput();
@@ -216,13 +215,13 @@ public class PlayerController : MonoBehaviour
             }
             else
             {
-                CONTZADA += 1;
+                occupiedSlots += 1;
             }
         }
 
-        Debug.Log("CONTZADA: " + CONTZADA);
+        Debug.Log("CONTZADA: " + occupiedSlots);
 
-        if(CONTZADA >= 2)
+        if(occupiedSlots >= 2)
         {
             Debug.Log("ENTREI NO SEGUNDO TIPO");
             for(int i = 0; i < allPlayerGuns.Length; i ++)
@@ -230,8 +229,7 @@ public class PlayerController : MonoBehaviour
                 if(allPlayerGuns[i] == _equipedGun)
                 {
                     Destroy(_equipedGun);
-                    Quaternion _cgT = new Quaternion(gameObject.transform.rotation.x, gameObject.transform.rotation.y, gameObject.transform.rotation.z, gameObject.transform.rotation.w);
-                    GameObject _guninst = Instantiate(newGun, _cgP, _cgT, gameObject.transform);
+                    GameObject _guninst = Instantiate(newGun, equipedGunPosition, gameObject.transform.rotation, gameObject.transform);
                     allPlayerGuns[i] = _guninst;
                     _equipedGun = _guninst;
                     break;
@@ -256,27 +254,26 @@ public class PlayerController : MonoBehaviour
         if(Input.GetKeyDown(KeyCode.Q) && _canChangeGuns && !_equipedGun.GetComponent<GunController>().ReturnReloadValue())
         {
             _canChangeGuns = false;
-            int ActiveGuns = 0;
-            Vector3 _zero = new Vector3(0,0,0);
+            int gunsCarried = 0;
             _equipedGun.GetComponent<GunController>().resetShotTrigger();
             _equipedGun.GetComponent<GunController>().ResetStopTrigger();
             // Child 3 of the gun is returned to its local origin before the swap, so gun prefabs
             // need at least four children.
-            if(_equipedGun.transform.GetChild(3).gameObject.transform.localPosition != _zero)
+            if(_equipedGun.transform.GetChild(3).gameObject.transform.localPosition != Vector3.zero)
             {
-                _equipedGun.transform.GetChild(3).gameObject.transform.localPosition = _zero;
+                _equipedGun.transform.GetChild(3).gameObject.transform.localPosition = Vector3.zero;
             }
             for(int i = 0; i < allPlayerGuns.Length; i ++)
             {
                 if(allPlayerGuns[i] != null)
                 {
-                    ActiveGuns += 1;
+                    gunsCarried += 1;
                 }
             }
 
             // With exactly two guns, the active one is disabled and the inactive one is enabled
             // and equipped, so each Q press toggles between them.
-            if(ActiveGuns == 2) 
+            if(gunsCarried == 2) 
             {   
                 for(int i = 0; i < allPlayerGuns.Length; i ++)
                 {
@@ -311,16 +308,16 @@ public class PlayerController : MonoBehaviour
         if(_canChangeGuns && !_equipedGun.GetComponent<GunController>().ReturnReloadValue())
         {
             _canChangeGuns = false;
-            int ActiveGuns = 0;
+            int gunsCarried = 0;
             for(int i = 0; i < allPlayerGuns.Length; i ++)
             {
                 if(allPlayerGuns[i] != null)
                 {
-                    ActiveGuns += 1;
+                    gunsCarried += 1;
                 }
             }
 
-            if(ActiveGuns >= 2) 
+            if(gunsCarried >= 2) 
             {   
                 for(int i = 0; i < allPlayerGuns.Length; i ++)
                 {
@@ -363,16 +360,16 @@ public class PlayerController : MonoBehaviour
     /// </summary>
     public bool returnAllGunSlotsOccupation()
     {
-        int ActiveGuns = 0;
+        int gunsCarried = 0;
         for(int i = 0; i < allPlayerGuns.Length; i ++)
         {
             if(allPlayerGuns[i] != null)
             {
-                ActiveGuns += 1;
+                gunsCarried += 1;
             }
         }
 
-        if(ActiveGuns >= 2) 
+        if(gunsCarried >= 2) 
         {   
             return true;
         }
