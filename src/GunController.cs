@@ -106,20 +106,20 @@ public class GunController : MonoBehaviour
                 switch (gunType)
                 {
                     case 0:
-                        WeaponBehaviour();
+                        PistolBehaviour();
 
                         CheckAmmo();
 
                         break;
 
                     case 1:
-                        WeaponBehaviour2();
+                        MachineGunBehaviour();
 
                         CheckAmmo();
                         break;
 
                     case 2:
-                        WeaponBehaviour3();
+                        ShotgunBehaviour();
 
                         CheckAmmo();
                         break;
@@ -132,8 +132,7 @@ public class GunController : MonoBehaviour
         }
     }
 
-    //Pistol
-    private void WeaponBehaviour()
+    private void PistolBehaviour()
     {
         // One shot per click; a click clears _shot once the rateOfFire timer has fired, so
         // rateOfFire spaces clicks. Nothing fires while reloading.
@@ -148,23 +147,23 @@ public class GunController : MonoBehaviour
             {
                 defineShotTrigger();
 
-                float num = Random.Range(-spreadValue, spreadValue);
+                float spread = Random.Range(-spreadValue, spreadValue);
 
                 // Spread is added to a quaternion's raw y component, not to an angle, so
                 // spreadValue must be small.
-                Quaternion quaternion1 = new Quaternion(_bulletSpawnPoint.rotation.x, _bulletSpawnPoint.rotation.y + num, _bulletSpawnPoint.rotation.z, _bulletSpawnPoint.rotation.w);
+                Quaternion bulletRotation = new Quaternion(_bulletSpawnPoint.rotation.x, _bulletSpawnPoint.rotation.y + spread, _bulletSpawnPoint.rotation.z, _bulletSpawnPoint.rotation.w);
 
-                GameObject mybullet = Instantiate(bulletPrefab, _bulletSpawnPoint.position, quaternion1);
+                GameObject bullet = Instantiate(bulletPrefab, _bulletSpawnPoint.position, bulletRotation);
 
-                mybullet.GetComponent<BulletBehaviour>().SetBulletDamage(damage);
+                bullet.GetComponent<BulletBehaviour>().SetBulletDamage(damage);
 
                 gameObject.transform.GetChild(1).gameObject.GetComponent<ParticleSystem>().Stop();
                 gameObject.transform.GetChild(1).gameObject.GetComponent<ParticleSystem>().Play();
 
                 // Casings are ejected sideways from child 2 with a fixed impulse of 3.2.
-                GameObject go1 = Instantiate(bulletCapsule, gameObject.transform.GetChild(2).transform.position, Quaternion.identity);
+                GameObject casing = Instantiate(bulletCapsule, gameObject.transform.GetChild(2).transform.position, Quaternion.identity);
 
-                go1.GetComponent<Rigidbody>().AddForce(gameObject.transform.GetChild(2).transform.right * 3.2f, ForceMode.Impulse);
+                casing.GetComponent<Rigidbody>().AddForce(gameObject.transform.GetChild(2).transform.right * 3.2f, ForceMode.Impulse);
 
                 _gunTimer.Reiniciar();
                 _gunTimer.Iniciar(rateOfFire);
@@ -174,8 +173,7 @@ public class GunController : MonoBehaviour
         }
     }
 
-    //Machine gun
-    private void WeaponBehaviour2()
+    private void MachineGunBehaviour()
     {
         if (Input.GetButtonDown("Fire1") && _hasAmmo && !_reload)
         {
@@ -189,19 +187,19 @@ public class GunController : MonoBehaviour
             {
                 defineShotTrigger();
 
-                float num = Random.Range(-spreadValue, spreadValue);
+                float spread = Random.Range(-spreadValue, spreadValue);
 
-                Quaternion quaternion = new Quaternion(_bulletSpawnPoint.rotation.x, _bulletSpawnPoint.rotation.y + num, _bulletSpawnPoint.rotation.z, _bulletSpawnPoint.rotation.w);
+                Quaternion bulletRotation = new Quaternion(_bulletSpawnPoint.rotation.x, _bulletSpawnPoint.rotation.y + spread, _bulletSpawnPoint.rotation.z, _bulletSpawnPoint.rotation.w);
 
-                GameObject mybullet = Instantiate(bulletPrefab, _bulletSpawnPoint.position, quaternion);
+                GameObject bullet = Instantiate(bulletPrefab, _bulletSpawnPoint.position, bulletRotation);
 
-                mybullet.GetComponent<BulletBehaviour>().SetBulletDamage(damage);
+                bullet.GetComponent<BulletBehaviour>().SetBulletDamage(damage);
 
                 gameObject.transform.GetChild(1).gameObject.GetComponent<ParticleSystem>().Play();
 
-                GameObject go1 = Instantiate(bulletCapsule, gameObject.transform.GetChild(2).transform.position, Quaternion.identity);
+                GameObject casing = Instantiate(bulletCapsule, gameObject.transform.GetChild(2).transform.position, Quaternion.identity);
 
-                go1.GetComponent<Rigidbody>().AddForce(gameObject.transform.GetChild(2).transform.right * 3.2f, ForceMode.Impulse);
+                casing.GetComponent<Rigidbody>().AddForce(gameObject.transform.GetChild(2).transform.right * 3.2f, ForceMode.Impulse);
 
                 _gunTimer.Reiniciar();
                 _gunTimer.Iniciar(rateOfFire);
@@ -224,8 +222,7 @@ public class GunController : MonoBehaviour
         }
     }
 
-    //Shotgun
-    private void WeaponBehaviour3()
+    private void ShotgunBehaviour()
     {
         if (Input.GetButtonDown("Fire1") && _hasAmmo && !_reload)
         {
@@ -238,32 +235,32 @@ public class GunController : MonoBehaviour
             {
                 defineShotTrigger();
 
-                float num1 = Random.Range(-spreadValue, spreadValue);
+                float spread = Random.Range(-spreadValue, spreadValue);
 
-                Quaternion quaternion1 = new Quaternion(_bulletSpawnPoint.rotation.x, _bulletSpawnPoint.rotation.y + num1, _bulletSpawnPoint.rotation.z, _bulletSpawnPoint.rotation.w);
+                Quaternion bulletRotation = new Quaternion(_bulletSpawnPoint.rotation.x, _bulletSpawnPoint.rotation.y + spread, _bulletSpawnPoint.rotation.z, _bulletSpawnPoint.rotation.w);
 
-                GameObject mybullet = Instantiate(bulletPrefab, _bulletSpawnPoint.position, quaternion1);
+                GameObject bullet = Instantiate(bulletPrefab, _bulletSpawnPoint.position, bulletRotation);
 
-                mybullet.GetComponent<BulletBehaviour>().SetBulletDamage(damage);
+                bullet.GetComponent<BulletBehaviour>().SetBulletDamage(damage);
 
                 // One click fires four pellets, one plus three more, yet uses only one round.
                 for (int i = 0; i < 3; i++)
                 {
-                    float num2 = Random.Range(-spreadValue, spreadValue);
+                    float pelletSpread = Random.Range(-spreadValue, spreadValue);
 
-                    Quaternion quaternion2 = new Quaternion(_bulletSpawnPoint.rotation.x, _bulletSpawnPoint.rotation.y + num2, _bulletSpawnPoint.rotation.z, _bulletSpawnPoint.rotation.w);
+                    Quaternion pelletRotation = new Quaternion(_bulletSpawnPoint.rotation.x, _bulletSpawnPoint.rotation.y + pelletSpread, _bulletSpawnPoint.rotation.z, _bulletSpawnPoint.rotation.w);
 
-                    mybullet = Instantiate(bulletPrefab, _bulletSpawnPoint.position, quaternion2);
+                    bullet = Instantiate(bulletPrefab, _bulletSpawnPoint.position, pelletRotation);
 
-                    mybullet.GetComponent<BulletBehaviour>().SetBulletDamage(damage);
+                    bullet.GetComponent<BulletBehaviour>().SetBulletDamage(damage);
                 }
 
                 gameObject.transform.GetChild(1).gameObject.GetComponent<ParticleSystem>().Stop();
                 gameObject.transform.GetChild(1).gameObject.GetComponent<ParticleSystem>().Play();
 
-                GameObject go1 = Instantiate(bulletCapsule, gameObject.transform.GetChild(2).transform.position, Quaternion.identity);
+                GameObject casing = Instantiate(bulletCapsule, gameObject.transform.GetChild(2).transform.position, Quaternion.identity);
 
-                go1.GetComponent<Rigidbody>().AddForce(gameObject.transform.GetChild(2).transform.right * 3.2f, ForceMode.Impulse);
+                casing.GetComponent<Rigidbody>().AddForce(gameObject.transform.GetChild(2).transform.right * 3.2f, ForceMode.Impulse);
 
                 _gunTimer.Reiniciar();
                 _gunTimer.Iniciar(rateOfFire);
