@@ -13,10 +13,10 @@ public class CameraController : MonoBehaviour
     }
     private void Update()
     {
-        float num1 = gameObject.transform.position.x - _playerGo.transform.position.x;
+        float xGap = gameObject.transform.position.x - _playerGo.transform.position.x;
 
         // This test is true for every value, so x follows on every frame.
-        if (num1 >= 0.5f || num1 <= 0.5f)
+        if (xGap >= 0.5f || xGap <= 0.5f)
         {
             Vector3 playerPos = new Vector3(_playerGo.transform.position.x,
                 gameObject.transform.position.y,
@@ -27,23 +27,23 @@ public class CameraController : MonoBehaviour
             gameObject.transform.position = Vector3.Lerp(gameObject.transform.position, playerPos, 0.02f);
         }
 
-        float num2 = _playerGo.transform.position.z - gameObject.transform.position.z;
+        float zGap = _playerGo.transform.position.z - gameObject.transform.position.z;
         
         // Holds a 16 unit z gap: with the player 20 ahead the target is 4 further on, and 3% of
         // that is moved this frame.
-        if (num2 > 16f)
+        if (zGap > 16f)
         {
-            float num3 = num2 - 16f;
+            float excess = zGap - 16f;
 
-            Vector3 cameraPosition = new Vector3(gameObject.transform.position.x, gameObject.transform.position.y, gameObject.transform.position.z + num3);
+            Vector3 cameraPosition = new Vector3(gameObject.transform.position.x, gameObject.transform.position.y, gameObject.transform.position.z + excess);
 
             gameObject.transform.position = Vector3.Lerp(gameObject.transform.position, cameraPosition, 0.03f);
         }
-        else if (num2 < 16f)
+        else if (zGap < 16f)
         {
-            float num4 = 16f - num2;
+            float shortfall = 16f - zGap;
 
-            Vector3 cameraPosition = new Vector3(gameObject.transform.position.x, gameObject.transform.position.y, gameObject.transform.position.z - num4);
+            Vector3 cameraPosition = new Vector3(gameObject.transform.position.x, gameObject.transform.position.y, gameObject.transform.position.z - shortfall);
 
             gameObject.transform.position = Vector3.Lerp(gameObject.transform.position, cameraPosition, 0.03f);
         }

@@ -12,7 +12,7 @@ public class FadeCode : MonoBehaviour
 
     private bool start;
 
-    private int typeOG;
+    private int fadeType;
 
     private int sceneToLoad;
     // Start is called before the first frame update
@@ -29,13 +29,13 @@ public class FadeCode : MonoBehaviour
     {
         if (start)
         {
-            if (typeOG == 0)
+            if (fadeType == 0)
             {
                 // Unscaled time keeps this fade running while timeScale is 0 on the win or game
                 // over screen.
-                float num1 = img.color.a + Time.unscaledDeltaTime;
+                float alpha = img.color.a + Time.unscaledDeltaTime;
 
-                img.color = new Color(0f, 0f, 0f, num1);
+                img.color = new Color(0f, 0f, 0f, alpha);
 
                 if (img.color.a >= 1f)
                 {
@@ -44,35 +44,35 @@ public class FadeCode : MonoBehaviour
                     SceneManager.LoadScene(sceneToLoad);
                 }
             }
-            else if (typeOG==1)
+            else if (fadeType==1)
             {
-                float num1 = img.color.a - Time.unscaledDeltaTime;
+                float alpha = img.color.a - Time.unscaledDeltaTime;
 
-                img.color = new Color(0f, 0f, 0f, num1);
+                img.color = new Color(0f, 0f, 0f, alpha);
 
                 if (img.color.a <= 0f)
                 {
                     start = false;
                 }
             }
-            else if (typeOG == 2)
+            else if (fadeType == 2)
             {
                 // Scaled time would stall this fade if timeScale were 0; scene loads set it back
                 // to 1.
-                float num = img.color.a - Time.deltaTime;
+                float alpha = img.color.a - Time.deltaTime;
 
-                img.color = new Color(0f, 0f, 0f, num);
+                img.color = new Color(0f, 0f, 0f, alpha);
 
                 if (img.color.a <= 0f)
                 {
                     start = false;
                 }
             }
-            else if (typeOG == 3)
+            else if (fadeType == 3)
             {
-                float num = img.color.a + Time.deltaTime;
+                float alpha = img.color.a + Time.deltaTime;
 
-                img.color = new Color(0f, 0f, 0f, num);
+                img.color = new Color(0f, 0f, 0f, alpha);
 
                 if (img.color.a >= 1f)
                 {
@@ -89,7 +89,7 @@ public class FadeCode : MonoBehaviour
     public void startFadeTransition(int type, int SceneToLoad)
     {
         start = true;
-        typeOG = type;
+        fadeType = type;
         sceneToLoad = SceneToLoad;
     }
 
