@@ -9,8 +9,8 @@ public class ZombieAttack : MonoBehaviour
     public float attackDamage;
     public float attackTimer;
 
-    private bool _touchingPlayer;
-    private GameObject _playerBeingAttacked;
+    private bool _touchingTarget;
+    private GameObject _target;
 
     private GunTimer _gunTimer;
 
@@ -26,26 +26,26 @@ public class ZombieAttack : MonoBehaviour
     void Update()
     {
 
-        Debug.Log("TOUCHINPLAYER: " + _touchingPlayer);
-        if (_touchingPlayer)
+        Debug.Log("TOUCHINPLAYER: " + _touchingTarget);
+        if (_touchingTarget)
         {
             // Called every frame while touching, so the timer's Iniciar must tolerate repeated
             // calls for hits to happen.
             _gunTimer.Iniciar(attackTimer);
             if (_gunTimer.Sinalizar())
             {
-                if (_playerBeingAttacked.gameObject.CompareTag("Player")) //Se Target for o jogador, ele dano no jogador
+                if (_target.gameObject.CompareTag("Player")) //Se Target for o jogador, ele dano no jogador
                 {
-                    _playerBeingAttacked.GetComponent<PlayerController>().MinusHP(attackDamage);
+                    _target.GetComponent<PlayerController>().MinusHP(attackDamage);
                     _gunTimer.Reiniciar();
                 }
-                else if (_playerBeingAttacked.gameObject.CompareTag("EntryWall"))
+                else if (_target.gameObject.CompareTag("EntryWall"))
                 {
                     // A wall at zero Health is not hit any more; the zombie switches to climbing
                     // through it.
-                    if (_playerBeingAttacked.GetComponent<WallCode>().Health > 0)
+                    if (_target.GetComponent<WallCode>().Health > 0)
                     {
-                        _playerBeingAttacked.GetComponent<WallCode>().TakeDamage(attackDamage);
+                        _target.GetComponent<WallCode>().TakeDamage(attackDamage);
                         _gunTimer.Reiniciar();
                     }
                     else
@@ -66,7 +66,7 @@ public class ZombieAttack : MonoBehaviour
         if (interactingWithWall)
         {
             // Passes the zombie root, this hit box's parent, which must hold the ZombieController.
-            _playerBeingAttacked.GetComponent<WallCode>().EnterZone(gameObject.transform.parent.gameObject);
+            _target.GetComponent<WallCode>().EnterZone(gameObject.transform.parent.gameObject);
         }
     }
 
@@ -75,22 +75,22 @@ public class ZombieAttack : MonoBehaviour
         if (other.gameObject.CompareTag("Player") || other.gameObject.CompareTag("EntryWall"))
         {
             // Set for walls as well as the player; both count as the current target.
-            _touchingPlayer = true;
-            _playerBeingAttacked = other.gameObject;
+            _touchingTarget = true;
+            _target = other.gameObject;
         }
     }
 
-    public bool returnTouchingPlayerBool()
+    public bool returnTouchingTargetBool()
     {
-        return _touchingPlayer;
+        return _touchingTarget;
     }
 
     private void OnTriggerExit(Collider other)
     {
         // Only the target leaving clears the touch.
-        if (other.gameObject == _playerBeingAttacked)
+        if (other.gameObject == _target)
         {
-            _touchingPlayer = false;
+            _touchingTarget = false;
         }
     }
 }

@@ -78,14 +78,14 @@ public class ZombieController : MonoBehaviour
                 {
                     // The agent stops while the hit box touches the player and resumes once
                     // contact ends.
-                    if (gameObject.transform.GetChild(0).gameObject.GetComponent<ZombieAttack>().returnTouchingPlayerBool() == false)
+                    if (gameObject.transform.GetChild(0).gameObject.GetComponent<ZombieAttack>().returnTouchingTargetBool() == false)
                     {
                         _agent.isStopped = false;
 
-                        Vector3 direction = _target.transform.position;
+                        Vector3 targetPosition = _target.transform.position;
 
                         RaycastHit hit;
-                        if (Physics.Raycast(gameObject.transform.position, direction - gameObject.transform.position, out hit, Mathf.Infinity))
+                        if (Physics.Raycast(gameObject.transform.position, targetPosition - gameObject.transform.position, out hit, Mathf.Infinity))
                         {
 
                             if (hit.collider.CompareTag("Player"))
@@ -100,7 +100,7 @@ public class ZombieController : MonoBehaviour
                             transform.LookAt(gameObject.transform.GetChild(0).transform.position);
                         }
 
-                        _agent.SetDestination(new Vector3(direction.x, direction.y, direction.z));
+                        _agent.SetDestination(targetPosition);
                     }
                     else
                     {
