@@ -362,7 +362,7 @@ public class GameController : MonoBehaviour
     /// <summary>
     /// Zombies get the health modifier from wave 2 on.
     /// </summary>
-    public bool ActivateHealthModifier()
+    public bool ReturnHealthModifierState()
     {
         bool modifier = false;
 

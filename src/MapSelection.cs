@@ -13,7 +13,7 @@ public class MapSelection : MonoBehaviour
     private Image _mapImage;
     private Text _mapName;
     private int _selectedIndex;
-    private int _maxIndex;
+    private int _mapCount;
     private Button _beginButton;
     private GameObject _unavailableMap;
     private bool canChangeBeginState;
@@ -27,7 +27,7 @@ public class MapSelection : MonoBehaviour
         _unavailableMap = GameObject.Find("NotAvailableSet");
         _unavailableMap.SetActive(false);
         // The map count comes from the screenshots alone.
-        _maxIndex = mapScreenshot.Length;
+        _mapCount = mapScreenshot.Length;
     }
 
     // Update is called once per frame
@@ -70,7 +70,7 @@ public class MapSelection : MonoBehaviour
     {
         if(add)
         {
-            if(_selectedIndex < _maxIndex - 1)
+            if(_selectedIndex < _mapCount - 1)
             {
                 _selectedIndex += 1;
             }
@@ -87,7 +87,7 @@ public class MapSelection : MonoBehaviour
             }
             else
             {
-                _selectedIndex = _maxIndex - 1;
+                _selectedIndex = _mapCount - 1;
             }
         }
         Debug.Log("MAPINDEX: " + _selectedIndex);

@@ -47,14 +47,14 @@ public class SpawnerController : MonoBehaviour
                 
                 
 
-                if(_gc.ActivateHealthModifier())
+                if(_gc.ReturnHealthModifierState())
                 {
                     // Wave 1 adds nothing. With the defaults, wave 3 adds 10 × 2 = 20 health and
                     // passes a speed modifier of 2 × 2 = 4.
-                    int _waveNumbr = _gc.ReturnWaveNumber() - 1;
-                    int _healthValue = healthModifierPerWave * _waveNumbr;
+                    int _wavesPastFirst = _gc.ReturnWaveNumber() - 1;
+                    int _healthValue = healthModifierPerWave * _wavesPastFirst;
                     _zombieInst.GetComponent<ZombieController>().health += _healthValue;
-                    int _speedInt = speedModifierPerWave * _waveNumbr;
+                    int _speedInt = speedModifierPerWave * _wavesPastFirst;
                     _zombieInst.GetComponent<ZombieController>().ModifySpeed(_speedInt);
                 }
 
