@@ -10,7 +10,7 @@ public class ButtonEffects : MonoBehaviour, IPointerClickHandler, IPointerExitHa
 {
     private Button _thisButton;
     public bool InGameButton = false;
-    private bool InGameButtonDo = false;
+    private bool inGameButtonClicked = false;
     public AudioClip onSelect;
     public AudioClip onClick;
     public GameObject menuChangeGO1;
@@ -45,7 +45,7 @@ public class ButtonEffects : MonoBehaviour, IPointerClickHandler, IPointerExitHa
 
         // Once the click clip ends, every object tagged Button is locked, and this repeats each
         // frame after the click. Each such object needs a Button component.
-        if(InGameButton && InGameButtonDo)
+        if(InGameButton && inGameButtonClicked)
         {
             if(!_thisAudioSource.isPlaying)
             {
@@ -100,7 +100,7 @@ public class ButtonEffects : MonoBehaviour, IPointerClickHandler, IPointerExitHa
                 }
                 PlayAudioSource(onClick);
                 afterClick = true;
-                InGameButtonDo = true;
+                inGameButtonClicked = true;
             }
         }
         else

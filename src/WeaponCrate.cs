@@ -7,7 +7,7 @@ using UnityEngine.UI;
 public class WeaponCrate : MonoBehaviour
 {
     public int moneyCost;
-    private string weaponText, weaponText2;
+    private string weaponText, tradeWeaponText;
     public GameObject Gun;
 
     PlayerController _playerController;
@@ -20,7 +20,7 @@ public class WeaponCrate : MonoBehaviour
         _playerController = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>();
         // Texts are built once in Start, so later changes to moneyCost or Gun are not reflected.
         weaponText = "PRESS ``E`` TO BUY " + Gun.gameObject.name + " FOR " + moneyCost + " POINTS!";
-        weaponText2 = "PRESS ``E`` TO BUY AND TRADE YOUR EQUIPPED GUN TO GET A " + Gun.gameObject.name + " FOR " + moneyCost + " POINTS";
+        tradeWeaponText = "PRESS ``E`` TO BUY AND TRADE YOUR EQUIPPED GUN TO GET A " + Gun.gameObject.name + " FOR " + moneyCost + " POINTS";
     }
 
     // Update is called once per frame
@@ -47,19 +47,19 @@ public class WeaponCrate : MonoBehaviour
     {
         if (other.gameObject.CompareTag("Player"))
         {
-            string anotherInformation = " ";
+            string prompt = " ";
             _canInteract = true;
             
             // With every gun slot taken the prompt says the equipped gun will be traded.
             if (_playerController.returnAllGunSlotsOccupation())
             {
-                anotherInformation = weaponText2;
+                prompt = tradeWeaponText;
             }
             else
             {
-                anotherInformation = weaponText;
+                prompt = weaponText;
             }
-            _playerController.SetNewWarningText(true, anotherInformation); //sets a new instruction warning (HUD)
+            _playerController.SetNewWarningText(true, prompt); //sets a new instruction warning (HUD)
         }
     }
 
@@ -68,15 +68,15 @@ public class WeaponCrate : MonoBehaviour
         if (other.gameObject.CompareTag("Player"))
         {
             _canInteract = false;
-            string anotherInformation;
+            string prompt;
 
             if (_playerController.returnAllGunSlotsOccupation())
             {
-                anotherInformation = weaponText2;
+                prompt = tradeWeaponText;
             }
             else
             {
-                anotherInformation = weaponText;
+                prompt = weaponText;
             }
             // The hide call is passed weaponText whatever the slot state.
             _playerController.SetNewWarningText(false, weaponText); //sets a new instruction warning (HUD)
