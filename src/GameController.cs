@@ -19,7 +19,7 @@ public class GameController : MonoBehaviour
 
     private int _maxZombiesPerWave;
 
-    private int _mzpwOldValue;
+    private int _firstWaveZombies;
 
     private int _maxWaveNumber;
 
@@ -177,7 +177,7 @@ public class GameController : MonoBehaviour
 
         // Restores the first-wave zombie count saved in LoadNewScene, since play has counted it
         // down.
-        _maxZombiesPerWave = _mzpwOldValue;
+        _maxZombiesPerWave = _firstWaveZombies;
 
         _waveNumber = 1;
 
@@ -189,7 +189,7 @@ public class GameController : MonoBehaviour
     public void LoadNewScene(int sceneIndex)
     {
         // Keeps the starting zombie count so each new wave and a restart can go back to it.
-        _mzpwOldValue = _maxZombiesPerWave;
+        _firstWaveZombies = _maxZombiesPerWave;
 
         _changedLevel = true;
 
@@ -263,7 +263,7 @@ public class GameController : MonoBehaviour
                 {
                     // Each wave starts from the first wave's count plus a fixed step: with 10 and
                     // 5, every later wave has 15, not 15 then 20.
-                    _maxZombiesPerWave = _mzpwOldValue + _zombiesToAdd;
+                    _maxZombiesPerWave = _firstWaveZombies + _zombiesToAdd;
                     _waveNumber++;
                     Debug.Log("WAVE: " + _waveNumber);
                     SetWaveNumberText();

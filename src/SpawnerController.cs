@@ -8,7 +8,7 @@ using UnityEngine.AI;
 public class SpawnerController : MonoBehaviour
 {
     private bool _active;
-    private float _savedTtsa;
+    private float _spawnInterval;
     public int healthModifierPerWave = 10;
     public int speedModifierPerWave = 2;
     public GameObject zombiePrefab;
@@ -19,7 +19,7 @@ public class SpawnerController : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        _savedTtsa = timeToSpawnAnother;
+        _spawnInterval = timeToSpawnAnother;
         _gc = GameObject.Find("GameController").GetComponent<GameController>();
     }
 
@@ -36,7 +36,7 @@ public class SpawnerController : MonoBehaviour
             }
             else
             {
-                timeToSpawnAnother = _savedTtsa;
+                timeToSpawnAnother = _spawnInterval;
             }
 
             if(timeToSpawnAnother <= 0 && canISpawn())
@@ -58,7 +58,7 @@ public class SpawnerController : MonoBehaviour
                     _zombieInst.GetComponent<ZombieController>().ModifySpeed(_speedInt);
                 }
 
-                timeToSpawnAnother = _savedTtsa;
+                timeToSpawnAnother = _spawnInterval;
                 // Each spawn lowers GameController's zombie count by one.
                 _gc.DecreaseZombieCount();
                 
@@ -68,7 +68,7 @@ public class SpawnerController : MonoBehaviour
 
     public void ActivateSpawn()
     {
-        timeToSpawnAnother = _savedTtsa;
+        timeToSpawnAnother = _spawnInterval;
         _active = true;
     }
 
