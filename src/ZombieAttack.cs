@@ -11,6 +11,7 @@ public class ZombieAttack : MonoBehaviour
 
     private bool _touchingTarget;
     private GameObject _target;
+    private GameObject _wall;
 
     private GunTimer _gunTimer;
 
@@ -51,7 +52,9 @@ public class ZombieAttack : MonoBehaviour
                     else
                     {
                         // The timer is not reset here, so the climb request runs every frame until
-                        // the wall clears the flag.
+                        // the wall clears the flag. The wall is kept, as the player may become the
+                        // target during the climb.
+                        _wall = _target;
                         interactingWithWall = true;
                     }
                 }
@@ -66,7 +69,7 @@ public class ZombieAttack : MonoBehaviour
         if (interactingWithWall)
         {
             // Passes the zombie root, this hit box's parent, which must hold the ZombieController.
-            _target.GetComponent<WallCode>().EnterZone(gameObject.transform.parent.gameObject);
+            _wall.GetComponent<WallCode>().EnterZone(gameObject.transform.parent.gameObject);
         }
     }
 

@@ -312,6 +312,12 @@ public class GameTests
         float health = float.Parse(Text("CurrentHealthText"));
         Play("wait 1");
         Assert.Equal(health - 2, float.Parse(Text("CurrentHealthText")));
+        // A player waiting just inside the wall is touched during the climb and still hit after it.
+        GlobalGameSettings.changed = false;
+        Program.Start();
+        Map("type InputField 1");
+        Play("mouse 400 500\naxis Vertical 1\nwait 1.1\naxis Vertical 0\nwait 13");
+        Assert.Equal("0", Text("CurrentHealthText"));
     }
 
     [Fact]
